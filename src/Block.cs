@@ -1,0 +1,6 @@
+using OpenTK.Mathematics;
+
+public struct Block
+{
+    public byte Type; 
+}
