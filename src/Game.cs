@@ -331,7 +331,7 @@ void main() {
 
             Matrix4 baseScaleTranslate = Matrix4.Identity;
             baseScaleTranslate = Matrix4.CreateScale(hotbarSlotSize / 2.0f, hotbarSlotSize / 2.0f, 1.0f) * baseScaleTranslate;
-            baseScaleTranslate = Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f) * baseScaleTranslate;
+            baseScaleTranslate = baseScaleTranslate * Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f);
 
             GL.BindVertexArray(_hotbarVao);
             GL.UniformMatrix4(scaleTranslateLoc, false, ref baseScaleTranslate);
@@ -343,7 +343,7 @@ void main() {
             {
                 Matrix4 outlineScaleTranslate = Matrix4.Identity;
                 outlineScaleTranslate = Matrix4.CreateScale(selectedScale / 2.0f, selectedScale / 2.0f, 1.0f) * outlineScaleTranslate;
-                outlineScaleTranslate = Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f) * outlineScaleTranslate;
+                outlineScaleTranslate = outlineScaleTranslate * Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f);
                 GL.UniformMatrix4(scaleTranslateLoc, false, ref outlineScaleTranslate);
                 GL.Uniform4(colorLoc, new Vector4(1.0f, 0.9f, 0.0f, 1.0f));
                 GL.Uniform1(texIDLoc, -1.0f);
@@ -361,7 +361,7 @@ void main() {
 
                 Matrix4 iconScaleTranslate = Matrix4.Identity;
                 iconScaleTranslate = Matrix4.CreateScale(hotbarSlotSize * 0.4f, hotbarSlotSize * 0.4f, 1.0f) * iconScaleTranslate;
-                iconScaleTranslate = Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f) * iconScaleTranslate;
+                iconScaleTranslate = iconScaleTranslate * Matrix4.CreateTranslation(xOffset, -0.85f, 0.0f);
 
                 GL.UniformMatrix4(scaleTranslateLoc, false, ref iconScaleTranslate);
                 GL.Uniform1(texIDLoc, iconTexID);

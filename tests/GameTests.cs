@@ -15,9 +15,10 @@ public class GameTests
     private static readonly (byte, byte, byte) Sky = (135, 207, 235);
     private static readonly (byte, byte, byte) GrassTop = (0x6a, 0xb0, 0x4c);
     private static readonly (byte, byte, byte) Dirt = (0x8b, 0x5a, 0x2b);
+    private static readonly (byte, byte, byte) Yellow = (255, 230, 0);
 
     [Fact]
-    public void StartDrawsSkyAndGround()
+    public void StartDrawsSkyGroundAndHotbarAtTheBottom()
     {
         using var game = new TestGame();
         string output = TestGame.CaptureConsole(() =>
@@ -29,6 +30,8 @@ public class GameTests
         Assert.Equal("", output); // Tekstury i shadery bez błędów
         Assert.Equal(Sky, game.ReadPixel(640, 700));
         Assert.Equal(GrassTop, game.ReadPixel(640, 200));
+        Assert.Equal(Dirt, game.ReadPixel(640, 54)); // Ikona ziemi w środkowym slocie hotbara
+        Assert.Equal(Yellow, game.ReadPixel(358, 71)); // Obwódka wybranego pierwszego slotu
     }
 
     [Fact]
