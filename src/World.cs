@@ -1,5 +1,3 @@
-using System;
-
 public class World
 {
     public const byte BLOCK_AIR = 0;
