@@ -86,6 +86,7 @@ public class Game : GameWindow
                     if (image.Width != TEXTURE_SIZE || image.Height != TEXTURE_SIZE)
                     {
                         Console.WriteLine($"OSTRZEŻENIE: Plik {_textureFileNames[i]} ma rozmiar {image.Width}x{image.Height}. Oczekiwano {TEXTURE_SIZE}x{TEXTURE_SIZE}px.");
+                        continue; // Zły rozmiar: warstwa zostaje pusta
                     }
 
                     // Wstawienie danych do konkretnej warstwy 'i'

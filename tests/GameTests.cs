@@ -39,7 +39,9 @@ public class GameTests
     {
         using var game = new TestGame();
         string directory = Environment.CurrentDirectory;
+        string small = Path.Combine(AppContext.BaseDirectory, "small_texture.png"); // 40x40, czerwona
         Environment.CurrentDirectory = Directory.CreateTempSubdirectory().FullName;
+        File.Copy(small, "grass_block_top.png");
         string output;
         try
         {
@@ -50,8 +52,16 @@ public class GameTests
             Environment.CurrentDirectory = directory;
         }
 
-        Assert.Contains("Błąd ładowania tekstury grass_block_top.png", output);
+        Assert.Contains("OSTRZEŻENIE: Plik grass_block_top.png ma rozmiar 40x40", output);
+        Assert.Contains("Błąd ładowania tekstury grass_block_side.png", output);
         Assert.Contains("Błąd ładowania tekstury stone.png", output);
+
+        // Za mały obraz nie trafia do warstwy 0 (wgranie 80x80 czytałoby poza buforem)
+        FieldInfo textureArray = typeof(Game).GetField("_textureArray", BindingFlags.NonPublic | BindingFlags.Instance);
+        GL.Api.BindTexture(GLEnum.Texture2DArray, (uint)(int)textureArray.GetValue(game));
+        uint[] texels = new uint[80 * 80 * 4];
+        GL.Api.GetTexImage<uint>(GLEnum.Texture2DArray, 0, GLEnum.Rgba, GLEnum.UnsignedByte, out texels[0]);
+        Assert.DoesNotContain(0xFF0000FFu, texels);
         game.Render();
         Assert.Equal(Sky, game.ReadPixel(640, 700));
     }
