@@ -595,6 +595,7 @@ void main() {
         newPos.Y += delta.Y;
         if (CheckCollision(newPos))
         {
+            newPos.Y = currentPos.Y; // Cofanie deltę Y
             // Jeśli gracz spadał (velocity.Y < 0) i kolizja nastąpiła:
             if (_velocity.Y < 0)
             {
@@ -603,7 +604,6 @@ void main() {
                 newPos.Y = MathF.Floor(currentPos.Y - PlayerEyeHeight) + PlayerEyeHeight;
             }
 
-            newPos.Y = currentPos.Y; // Cofanie deltę Y
             _velocity.Y = 0.0f;
         }
 

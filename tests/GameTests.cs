@@ -125,7 +125,12 @@ public class GameTests
         game.KeyboardState.SetKeyDown(Keys.Space, false);
         for (int i = 0; i < 40; i++) game.Update(0.05);
         float standing = game.Camera.Position.Y;
-        Assert.InRange(standing, 65.62f, 65.72f); // Stopy na ziemi (y = 64)
+        Assert.Equal(65.62f, standing, 3); // Stopy na ziemi (y = 64)
+
+        game.Camera.Position = new Vector3(0.5f, 65.82f, 3.5f); // Stopy 0.2 nad ziemią
+        game.Update(0.1);
+        game.Update(0.1); // Krok spadania sięga w głąb ziemi: stopy lądują na niej
+        Assert.Equal(65.62f, game.Camera.Position.Y, 3);
 
         game.KeyboardState.SetKeyDown(Keys.Space, true);
         game.Update(0.05);
