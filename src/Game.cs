@@ -486,7 +486,7 @@ void main() {
         // --- LOGIKA NISZCZENIA / STAWIANIA (Myszka) ---
         var mouse = MouseState;
 
-        if (mouse.IsButtonDown(MouseButton.Left))
+        if (mouse.IsButtonPressed(MouseButton.Left))
         {
             TryDestroyBlock();
         }

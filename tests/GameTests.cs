@@ -150,7 +150,10 @@ public class GameTests
         game.Camera.Position = new Vector3(0.5f, 65.62f, 3.5f);
         game.Render();
         Assert.Equal(GrassTop, game.ReadPixel(640, 330));
-        game.Click(MouseButton.Left);
+        game.MouseState.SetButtonDown(MouseButton.Left, true);
+        for (int i = 0; i < 3; i++) game.Update(0.01); // Przytrzymany przycisk: jeden blok na kliknięcie
+        game.MouseState.SetButtonDown(MouseButton.Left, false);
+        game.Update(0.01);
         game.Render();
 
         Assert.Equal(World.BLOCK_AIR, game.World.GetBlockWorld(0, 63, 3));

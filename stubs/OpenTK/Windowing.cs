@@ -73,6 +73,7 @@ namespace OpenTK.Windowing.GraphicsLibraryFramework
         private readonly bool[] _previousButtons = new bool[8];
 
         public bool IsButtonDown(MouseButton button) => _buttons[(int)button];
+        public bool IsButtonPressed(MouseButton button) => !_previousButtons[(int)button] && _buttons[(int)button];
         public bool IsButtonReleased(MouseButton button) => _previousButtons[(int)button] && !_buttons[(int)button];
 
         internal void SetButtonDown(MouseButton button, bool down) => _buttons[(int)button] = down;
