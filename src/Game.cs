@@ -380,14 +380,14 @@ void main() {
         float crosshairSize = 0.003f;
 
         Matrix4 hScale = Matrix4.Identity;
-        hScale = Matrix4.CreateScale((crosshairSize / 1f) * 10, crosshairSize, 1.0f) * hScale;
+        hScale = Matrix4.CreateScale(crosshairSize * 10, crosshairSize, 1.0f) * hScale;
 
         GL.UniformMatrix4(scaleTranslateLoc, false, ref hScale);
         GL.Uniform4(colorLoc, 1f, 1f, 1f, 1f);
         GL.DrawArrays(PrimitiveType.Triangles, 0, 6);
 
         Matrix4 vScale = Matrix4.Identity;
-        vScale = Matrix4.CreateScale(crosshairSize, (crosshairSize / 1f) * 10, 1.0f) * vScale;
+        vScale = Matrix4.CreateScale(crosshairSize, crosshairSize * 10, 1.0f) * vScale;
 
         GL.UniformMatrix4(scaleTranslateLoc, false, ref vScale);
         GL.DrawArrays(PrimitiveType.Triangles, 0, 6);
