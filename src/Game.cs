@@ -298,7 +298,7 @@ void main() {
         GL.UniformMatrix4(projectionLoc, false, ref projection);
         // Bindowanie całej tablicy tekstur przed renderowaniem 3D
         GL.ActiveTexture(TextureUnit.Texture0);
-        GL.BindTexture(TextureTarget.Texture2DArray, _textureArray); // Używamy Tablicy!
+        GL.BindTexture(TextureTarget.Texture2DArray, _textureArray);
 
         // --- RENDER ŚWIATA ---
         _world.Render();
@@ -321,7 +321,7 @@ void main() {
 
         int texIDLoc = GL.GetUniformLocation(_hotbarShader, "uTexID");
 
-        // 3. WAŻNE: BINDUJEMY TEKSTURĘ PRZED PĘTLĄ RYSOWANIA
+        // Bindujemy teksturę przed pętlą rysowania
         GL.ActiveTexture(TextureUnit.Texture0);
         GL.BindTexture(TextureTarget.Texture2DArray, _textureArray);
 
@@ -368,7 +368,7 @@ void main() {
                 GL.Uniform1(texIDLoc, iconTexID);
 
                 // Rysowanie: Ikona rysowana jest (6 wierzchołków)
-                GL.DrawArrays(PrimitiveType.Triangles, 0, 6); // <-- STATYCZNY ROZMIAR 6
+                GL.DrawArrays(PrimitiveType.Triangles, 0, 6);
             }
         }
 
